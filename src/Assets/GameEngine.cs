@@ -52,6 +52,10 @@ public class GameEngine : MonoBehaviour {
 		}
 		camPoz = new Vector3(-1.7f, 15, -7.8f);
 		startPozBall = ball.transform.position;
+		speed = 1.5f;
+		pozX = -4f;
+		LEVEL = 0;
+		POINTS = 0;
 	}
 
 	public static void Grow_Points(){
@@ -121,7 +125,7 @@ public class GameEngine : MonoBehaviour {
 				}
 				showWindowRestart = true;
 				GAME_STARTS = false;
-				yield return 1;
+				yield break;
 			}
 		}
 		StartCoroutine(Check_GO());
@@ -189,6 +193,7 @@ public class GameEngine : MonoBehaviour {
 
 	void Update () {
 
+		Remove_Balls();
 		if (RESTART){
 			StartCoroutine(Reset());
 			RESTART = false;
