@@ -302,6 +302,8 @@ namespace UnityEngine {
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+		public override bool Equals(object o) => o is Vector3 v && this == v;
+		public override int GetHashCode() => 0;
 
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
 			var toTarget = target - current;
