@@ -15,8 +15,8 @@ namespace UnityEngine {
 			var map = new Dictionary<object, object>();
 			var copy = Copy(original, map);
 			copy.name += "(Clone)";
-			foreach (var pair in map.Where(p => p.Key is Component).ToList()) {
-				foreach (var f in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			foreach (var pair in map.Where(p => p.Key is Component).ToList()){
+				foreach (var f in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)){
 					var value = f.GetValue(pair.Key);
 					f.SetValue(pair.Value, value != null && map.TryGetValue(value, out var mapped) ? mapped : value);
 				}
