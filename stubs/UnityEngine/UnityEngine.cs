@@ -259,9 +259,7 @@ namespace UnityEngine {
 					s.Send("OnGUI");
 				}
 			}
-			foreach (var g in doomed){
-				GameObject.scene.RemoveAll(o => g.Tree.Contains(o));
-			}
+			GameObject.scene.RemoveAll(doomed.SelectMany(g => g.Tree).ToHashSet().Contains);
 			doomed.Clear();
 			if (level != null){
 				GameObject.scene.Clear();
