@@ -20,7 +20,9 @@ public class GameTests {
 		return output.Split("screen:\n");
 	}
 
-	static string[] Play(params string[] commands) => PlayIn(Directory.CreateTempSubdirectory().FullName, commands);
+	static string NewFolder() => Directory.CreateTempSubdirectory().FullName;
+
+	static string[] Play(params string[] commands) => PlayIn(NewFolder(), commands);
 
 	static void Shows(string screen, params string[] parts) {
 		foreach (var part in parts){
@@ -52,7 +54,7 @@ public class GameTests {
 
 	[Fact]
 	public void SoundTurnsOffAndStaysOff() {
-		var folder = Directory.CreateTempSubdirectory().FullName;
+		var folder = NewFolder();
 		var screens = PlayIn(folder, "look", "click 382 425", "look");
 		Shows(screens[1], "Button audio audioOn");
 		Shows(screens[2], "Button audio audioOff");
@@ -64,7 +66,7 @@ public class GameTests {
 
 	[Fact]
 	public void MusicTurnsOnAndStaysOn() {
-		var folder = Directory.CreateTempSubdirectory().FullName;
+		var folder = NewFolder();
 		var screens = PlayIn(folder, "look", "click 598 425", "look");
 		Shows(screens[1], "Button music musicOff");
 		Assert.Matches("Main Camera .* muted", screens[1]);
@@ -144,7 +146,7 @@ public class GameTests {
 
 	[Fact]
 	public void BestScoreLastsAndIsOnlyBeaten() {
-		var folder = Directory.CreateTempSubdirectory().FullName;
+		var folder = NewFolder();
 		PlayIn(folder, Start, GameOver);
 		var screens = PlayIn(folder, Start, "look", "wait 2", "fall 100", "wait 6", "look");
 		Shows(screens[1], "\"Best :30\"");
