@@ -134,6 +134,8 @@ public class GameTests {
 	[Fact]
 	public void RestartDuringAGamePlaysAgain() {
 		AssertNewGame(Play(Start, "wait 3.5", "hit Collider", "click 176 592", "wait 0.5", "look", "wait 1", "look"));
+		Assert.DoesNotContain("Button back", Play(Start, "wait 3.5", "fall 100", "wait 2", "click 176 592", "wait 2", "look")[1]);
+		Assert.Equal(100, Lines(Play(Start, "wait 0.5", "click 176 592", "wait 3", "look")[1], "ball(Clone) ").Length);
 	}
 
 	[Fact]

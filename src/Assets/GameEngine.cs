@@ -125,7 +125,7 @@ public class GameEngine : MonoBehaviour {
 				}
 				showWindowRestart = true;
 				GAME_STARTS = false;
-				yield break;
+				yield return 1;
 			}
 		}
 		StartCoroutine(Check_GO());
@@ -195,6 +195,7 @@ public class GameEngine : MonoBehaviour {
 
 		Remove_Balls();
 		if (RESTART){
+			StopAllCoroutines();
 			StartCoroutine(Reset());
 			RESTART = false;
 		}

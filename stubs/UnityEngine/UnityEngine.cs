@@ -115,7 +115,8 @@ namespace UnityEngine {
 			m?.Invoke(this, value == null ? null : new[] { value });
 		}
 
-		public void StartCoroutine(IEnumerator routine) => Engine.Step(routine);
+		public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
+		public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == this);
 	}
 
 	public class Renderer : Component {
@@ -226,14 +227,14 @@ namespace UnityEngine {
 		internal static List<GameObject> doomed = new();
 		internal static string level;
 		static int frame;
-		static List<(IEnumerator routine, int at)> routines = new();
+		internal static List<(MonoBehaviour owner, IEnumerator routine, int at)> routines = new();
 
 		public static void Add(params GameObject[] roots) => GameObject.scene.AddRange(roots.SelectMany(r => r.Tree));
 
-		internal static void Step(IEnumerator routine) {
+		internal static void Step(MonoBehaviour owner, IEnumerator routine) {
 			if (routine.MoveNext()){
 				var wait = routine.Current is WaitForSeconds w ? Math.Max(1, (int)Math.Round(w.seconds / Time.deltaTime)) : 1;
-				routines.Add((routine, frame + wait));
+				routines.Add((owner, routine, frame + wait));
 			}
 		}
 
@@ -248,7 +249,7 @@ namespace UnityEngine {
 			}
 			foreach (var r in routines.Where(r => r.at <= frame).ToList()){
 				routines.Remove(r);
-				Step(r.routine);
+				Step(r.owner, r.routine);
 			}
 			GUI.drawn.Clear();
 			var mouse = input.Length > 0 ? input[^1].mousePosition : Event.current?.mousePosition ?? default;
