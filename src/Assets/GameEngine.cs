@@ -153,12 +153,10 @@ public class GameEngine : MonoBehaviour {
 	private IEnumerator Reset(){
 		speed = 1.5f;
 		pozX = -4f;
-		GameObject[] objs = GameObject.FindGameObjectsWithTag("Vagon");
-		foreach (GameObject obj in objs){
+		foreach (GameObject obj in GameObject.FindGameObjectsWithTag("Vagon")){
 			Destroy(obj);
 		}
-		GameObject[] objs3 = GameObject.FindGameObjectsWithTag("ball");
-		foreach (GameObject obj in objs3){
+		foreach (GameObject obj in GameObject.FindGameObjectsWithTag("ball")){
 			Destroy(obj);
 		}
 		Balls.Clear();
