@@ -85,8 +85,7 @@ public class GameEngine : MonoBehaviour {
 			GameObject bObj = Instantiate(ball, 
 			                              new Vector3(j-4, ball.transform.position.y, ball.transform.position.z), 
 			                              ball.transform.rotation) as GameObject;		
-			Ball b = new Ball(bObj);
-			Balls.Add(b);
+			Balls.Add(new Ball(bObj));
 			j += 0.7f;
 			if (j > 3.5){
 				yield return new WaitForSeconds(0.1f);
