@@ -131,9 +131,8 @@ public class GameEngine : MonoBehaviour {
 	}
 
 	private bool Check_Game_Over(){
-		foreach(Ball obj in Balls){
-			Vector3 poz = obj.obj.transform.position;
-			if (poz.y > 8.5){
+		foreach(Ball b in Balls){
+			if (b.obj.transform.position.y > 8.5){
 				return false;
 			}
 		}
