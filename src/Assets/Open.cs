@@ -3,7 +3,7 @@ using UnityEngine;
 public class Open : MonoBehaviour {
 
 	public GameObject capac;
-	private Vector3 finisPoz;
+	private Vector3 finishPoz;
 	private Vector3 startPoz;
 	private bool open;
 	private bool close;
@@ -13,7 +13,7 @@ public class Open : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		startPoz = capac.transform.localPosition;
-		finisPoz = new Vector3(-1.3f, 0, 0);
+		finishPoz = new Vector3(-1.3f, 0, 0);
 	}
 
 	private void Tranz(Vector3 fPoz){
@@ -30,7 +30,7 @@ public class Open : MonoBehaviour {
 
 	private void Open_Close_Cover(){
 		if (open){
-			Tranz(finisPoz);
+			Tranz(finishPoz);
 		}
 		if (close){
 			Tranz(startPoz);
