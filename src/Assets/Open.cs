@@ -39,8 +39,7 @@ public class Open : MonoBehaviour {
 
 	void OnGUI(){
 		if (GameEngine.GAME_STARTS){
-			Event e = Event.current;
-			if (e.type == EventType.MouseDown && buttonRect.Contains(Event.current.mousePosition)){
+			if (Event.current.type == EventType.MouseDown && buttonRect.Contains(Event.current.mousePosition)){
 				open = true;
 				close = false;
 			}
